@@ -30,8 +30,8 @@ namespace Com.Rennoren.CdClient
             EntityName = tokens[1];
             _origin = new PointF(Convert.ToSingle(tokens[3]), Convert.ToSingle(tokens[4]));
             _radius = Convert.ToSingle(tokens[5]);
-            _startAngle = Convert.ToSingle(tokens[8]);
-            _endAngle = Convert.ToSingle(tokens[9]);
+            _startAngle = Convert.ToSingle(tokens[6]);
+            _endAngle = Convert.ToSingle(tokens[7]);
             _drawOrigin = false;
             // A start angle of 0 becomes 360. After normalising, both values land on the same
             // angle, so this has no effect on the angle tests or on drawing.
