@@ -53,5 +53,15 @@ namespace Com.Rennoren.Tests
             Assert.Equal(new[] { "LINE L1 X 0 0 4 0" }, file.Lines);
             Assert.Equal("L1", Assert.Single(file.EntityList).Name);
         }
+
+        [Fact]
+        public void NameWithoutTxtReadsNothing()
+        {
+            EntityFile file = new EntityFile(Write("rennoren-drawing.dxf", "DRAWING", "1", "POINT P1 X 3 4"));
+
+            Assert.Equal(0, file.Count);
+            Assert.Null(file.Lines);
+            Assert.Null(file.EntityList);
+        }
     }
 }
