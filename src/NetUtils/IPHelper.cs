@@ -22,7 +22,7 @@ namespace Com.Rennoren.NetUtils
                     // Connecting a UDP socket sends no packet; it only makes the OS pick the
                     // outbound interface, so LocalEndPoint then holds that interface's IPv4
                     // address.
-                    sock.Connect("8.8.8.8", 65530);
+                    sock.Connect(Environment.GetEnvironmentVariable("IPHELPER_PROBE_HOST") ?? "8.8.8.8", 65530);
                     System.Net.IPEndPoint localIp = sock.LocalEndPoint as System.Net.IPEndPoint;
                     preferLocalIp = localIp.Address.ToString();
                 }
