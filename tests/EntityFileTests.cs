@@ -44,14 +44,11 @@ namespace Com.Rennoren.Tests
         }
 
         [Fact]
-        public void MalformedLineKeepsOnlyTheEntitiesBeforeIt()
+        public void MalformedLineOrMissingFileThrows()
         {
-            EntityFile file = new EntityFile(Write("rennoren-malformed.txt",
-                "DRAWING", "3", "LINE L1 X 0 0 4 0", "ARC A2 X 0 0 2", "POINT P2 X 1 1"));
-
-            Assert.Equal(3, file.Count);
-            Assert.Equal(new[] { "LINE L1 X 0 0 4 0" }, file.Lines);
-            Assert.Equal("L1", Assert.Single(file.EntityList).Name);
+            string path = Write("rennoren-malformed.txt", "DRAWING", "3", "LINE L1 X 0 0 4 0", "ARC A2 X 0 0 2", "POINT P2 X 1 1");
+            Assert.Throws<System.IndexOutOfRangeException>(() => new EntityFile(path));
+            Assert.Throws<FileNotFoundException>(() => new EntityFile(Path.Combine(Path.GetTempPath(), "rennoren-missing.txt")));
         }
 
         [Fact]

@@ -131,13 +131,13 @@ namespace Com.Rennoren.FileUtils
 								break;
 							}
 						}
-					// Any exception from reading or parsing is swallowed, so the lists keep
-					// whatever was added before the failing line.
 					Console.WriteLine(string.Format("Processed: {0} Entities.", lines.Count));
 					}
 				}
 			catch (Exception)
 				{
+				// A missing file, a bad count or a malformed line reaches the caller.
+				throw;
 				}
 			}
 
