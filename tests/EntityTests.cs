@@ -1,4 +1,6 @@
 using System.Drawing;
+using System.Globalization;
+using System.Threading;
 using Com.Rennoren.CdClient;
 using Xunit;
 
@@ -51,6 +53,28 @@ namespace Com.Rennoren.Tests
         public void PointDistanceIsEuclidean()
         {
             AssertNearest(new PointEntity("POINT P1 X 18 4"), 21, 8, 5, 18, 4);
+        }
+
+        [Fact]
+        public void DottedNumbersParseUnderACommaDecimalCulture()
+        {
+            CultureInfo saved = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                Entity[] entities =
+                {
+                    new LineEntity("LINE L1 X 0.25 1 2 3"),
+                    new ArcEntity("ARC A1 X 1.5 0 1.25 0 90"),
+                    new CircleEntity("CIRCLE C1 X 1.5 0 1.25"),
+                    new PointEntity("POINT P1 X 0.25 1"),
+                };
+                Assert.All(entities, entity => Assert.Equal(0.25f, entity.MinX));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = saved;
+            }
         }
 
         [Fact]

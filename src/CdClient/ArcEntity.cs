@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using Com.Rennoren.CdClient;
 
 namespace Com.Rennoren.CdClient
@@ -28,10 +29,10 @@ namespace Com.Rennoren.CdClient
             string[] tokens = str.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             this.EntityType = EntityType.Arc;
             EntityName = tokens[1];
-            _origin = new PointF(Convert.ToSingle(tokens[3]), Convert.ToSingle(tokens[4]));
-            _radius = Convert.ToSingle(tokens[5]);
-            _startAngle = Convert.ToSingle(tokens[6]);
-            _endAngle = Convert.ToSingle(tokens[7]);
+            _origin = new PointF(Convert.ToSingle(tokens[3], CultureInfo.InvariantCulture), Convert.ToSingle(tokens[4], CultureInfo.InvariantCulture));
+            _radius = Convert.ToSingle(tokens[5], CultureInfo.InvariantCulture);
+            _startAngle = Convert.ToSingle(tokens[6], CultureInfo.InvariantCulture);
+            _endAngle = Convert.ToSingle(tokens[7], CultureInfo.InvariantCulture);
             _drawOrigin = false;
             // A start angle of 0 becomes 360. After normalising, both values land on the same
             // angle, so this has no effect on the angle tests or on drawing.

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using Com.Rennoren.CdClient;
 
 namespace Com.Rennoren.CdClient
@@ -24,8 +25,8 @@ namespace Com.Rennoren.CdClient
             string[] tokens = str.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             this.EntityType = EntityType.Circle;
             EntityName = tokens[1];
-            _origin = new PointF(Convert.ToSingle(tokens[3]), Convert.ToSingle(tokens[4]));
-            _radius = Convert.ToSingle(tokens[5]);
+            _origin = new PointF(Convert.ToSingle(tokens[3], CultureInfo.InvariantCulture), Convert.ToSingle(tokens[4], CultureInfo.InvariantCulture));
+            _radius = Convert.ToSingle(tokens[5], CultureInfo.InvariantCulture);
             EntityColor = Color.Black;
 
 

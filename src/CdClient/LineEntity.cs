@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using Com.Rennoren.CdClient;
 
 namespace Com.Rennoren.CdClient
@@ -25,8 +26,8 @@ namespace Com.Rennoren.CdClient
             this.EntityType = EntityType.Line;
             EntityName = tokens[1];
             //the X is next four is tokens[2], so we need skip it, to get the right location data.
-            _startPoint = new PointF(Convert.ToSingle(tokens[3]), Convert.ToSingle(tokens[4]));
-            _endPoint = new PointF(Convert.ToSingle(tokens[5]), Convert.ToSingle(tokens[6]));
+            _startPoint = new PointF(Convert.ToSingle(tokens[3], CultureInfo.InvariantCulture), Convert.ToSingle(tokens[4], CultureInfo.InvariantCulture));
+            _endPoint = new PointF(Convert.ToSingle(tokens[5], CultureInfo.InvariantCulture), Convert.ToSingle(tokens[6], CultureInfo.InvariantCulture));
             EntityColor = Color.Black;
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using Com.Rennoren.CdClient;
 
 namespace Com.Rennoren.CdClient
@@ -26,7 +27,7 @@ namespace Com.Rennoren.CdClient
             string[] tokens = str.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             this.EntityType = EntityType.Point;
             EntityName = tokens[1];
-            _origin = new PointF(Convert.ToSingle(tokens[3]), Convert.ToSingle(tokens[4]));
+            _origin = new PointF(Convert.ToSingle(tokens[3], CultureInfo.InvariantCulture), Convert.ToSingle(tokens[4], CultureInfo.InvariantCulture));
             EntityColor = Color.Black;
         }
 
