@@ -57,12 +57,15 @@ namespace Com.Rennoren.FileUtils
 			else
 				{
 				// Only names containing ".txt" are parsed; for any other name nothing is read, and
-				// Count stays 0 while Lines and EntityList stay null.
-				System.Diagnostics.Process cmd = new System.Diagnostics.Process();
-				cmd.StartInfo.FileName = "cmd.exe";
-				cmd.StartInfo.Arguments = "/c dir";
-				cmd.Start();
-				cmd.WaitForExit();
+				// Count stays 0 while Lines and EntityList stay null. Instead "cmd.exe /c dir" lists
+				// the current directory, and the constructor waits for it to end.
+				using (System.Diagnostics.Process cmd = new System.Diagnostics.Process())
+					{
+					cmd.StartInfo.FileName = "cmd.exe";
+					cmd.StartInfo.Arguments = "/c dir";
+					cmd.Start();
+					cmd.WaitForExit();
+					}
 
 
 				}
