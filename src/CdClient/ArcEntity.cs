@@ -62,7 +62,6 @@ namespace Com.Rennoren.CdClient
 
         public override void Draw(Graphics gfx)
         {
-            Pen pen = new Pen(new SolidBrush(EntityColor), LineThickness);
             float radius = _radius;
             float x = _origin.X - radius;
             float y = _origin.Y - radius;
@@ -72,13 +71,18 @@ namespace Com.Rennoren.CdClient
             // default.
             DxfArcToGdiArc(_startAngle, _endAngle, true, out gdiStartAngle, out gdiSweepAngle);
             
-            gfx.DrawArc(pen, x, y, radius * 2, radius * 2, gdiStartAngle, gdiSweepAngle);
+            using (Pen pen = new Pen(EntityColor, LineThickness))
+            {
+                gfx.DrawArc(pen, x, y, radius * 2, radius * 2, gdiStartAngle, gdiSweepAngle);
+            }
         }
 
         public override void Draw(Graphics gfx, Color color)
         {
+            Color entityColor = EntityColor;
             EntityColor = color;
             Draw(gfx);
+            EntityColor = entityColor;
         }
 
         /// <summary>

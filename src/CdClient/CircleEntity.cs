@@ -47,14 +47,18 @@ namespace Com.Rennoren.CdClient
             float x = (float)(_origin.X - radius);
             float y = (float)(_origin.Y - radius);
             float circlewidhth = (float)radius * 2;
-            Pen pen = new Pen(new SolidBrush(EntityColor), LineThickness);
-            gfx.DrawEllipse(pen, x, y, circlewidhth, circlewidhth);
+            using (Pen pen = new Pen(EntityColor, LineThickness))
+            {
+                gfx.DrawEllipse(pen, x, y, circlewidhth, circlewidhth);
+            }
         }
 
         public override void Draw(Graphics gfx, Color color)
         {
+            Color entityColor = EntityColor;
             EntityColor = color;
             Draw(gfx);
+            EntityColor = entityColor;
         }
 
         /// <summary>

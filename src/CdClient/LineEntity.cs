@@ -42,14 +42,18 @@ namespace Com.Rennoren.CdClient
 
         public override void Draw(Graphics gfx)
         {
-            Pen pen = new Pen(new SolidBrush(EntityColor), LineThickness);
-            gfx.DrawLine(pen, _startPoint.X, _startPoint.Y, _endPoint.X, _endPoint.Y);
+            using (Pen pen = new Pen(EntityColor, LineThickness))
+            {
+                gfx.DrawLine(pen, _startPoint.X, _startPoint.Y, _endPoint.X, _endPoint.Y);
+            }
         }
 
         public override void Draw(Graphics gfx, Color color)
         {
+            Color entityColor = EntityColor;
             EntityColor = color;
             Draw(gfx);
+            EntityColor = entityColor;
         }
 
 

@@ -44,15 +44,19 @@ namespace Com.Rennoren.CdClient
             // draw a small cross X intersecting the X,Y point.
             float scale = 0.050f;
 
-            Pen pen = new Pen(new SolidBrush(EntityColor), LineThickness);
-            gfx.DrawLine(pen, _origin.X - scale, _origin.Y, _origin.X + scale, _origin.Y);
-            gfx.DrawLine(pen, _origin.X, _origin.Y + scale, _origin.X, _origin.Y - scale);
+            using (Pen pen = new Pen(EntityColor, LineThickness))
+            {
+                gfx.DrawLine(pen, _origin.X - scale, _origin.Y, _origin.X + scale, _origin.Y);
+                gfx.DrawLine(pen, _origin.X, _origin.Y + scale, _origin.X, _origin.Y - scale);
+            }
         }
 
         public override void Draw(Graphics gfx, Color color)
         {
+            Color entityColor = EntityColor;
             EntityColor = color;
             Draw(gfx);
+            EntityColor = entityColor;
         }
 
         /// <summary>
