@@ -6,8 +6,6 @@ using Xunit;
 
 namespace Com.Rennoren.Tests
 {
-    // EntityFile keeps the header in a static field, so every test that reads a file stays in
-    // this one class, whose tests xunit runs one after another.
     public class EntityFileTests
     {
         private static string Write(string name, params string[] lines)

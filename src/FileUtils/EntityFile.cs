@@ -39,7 +39,7 @@ namespace Com.Rennoren.FileUtils
 		/// <summary>
 		/// The first line of the file, skipped.
 		/// </summary>
-		public static string header;
+		public string header;
 
 		/// <summary>
 		/// Constructor
@@ -91,8 +91,6 @@ namespace Com.Rennoren.FileUtils
 				string str;
 				using (StreamReader reader = new StreamReader(file_name))
 					{
-					// The header is stored in a static field, so the most recent file read
-					// overwrites it for every EntityFile instance.
 					header = reader.ReadLine();
 					Console.WriteLine(header);
 
