@@ -62,9 +62,8 @@ namespace Com.Rennoren.CdClient
 
         public override void Draw(Graphics gfx)
         {
-            float radius = _radius;
-            float x = _origin.X - radius;
-            float y = _origin.Y - radius;
+            float x = _origin.X - _radius;
+            float y = _origin.Y - _radius;
 
             float gdiStartAngle, gdiSweepAngle;
             // The last argument true tells the conversion that Y points down, which is the GDI+
@@ -73,7 +72,7 @@ namespace Com.Rennoren.CdClient
             
             using (Pen pen = new Pen(EntityColor, LineThickness))
             {
-                gfx.DrawArc(pen, x, y, radius * 2, radius * 2, gdiStartAngle, gdiSweepAngle);
+                gfx.DrawArc(pen, x, y, _radius * 2, _radius * 2, gdiStartAngle, gdiSweepAngle);
             }
         }
 

@@ -43,13 +43,12 @@ namespace Com.Rennoren.CdClient
 
         public override void Draw(Graphics gfx)
         {
-            float radius = _radius;
-            float x = (float)(_origin.X - radius);
-            float y = (float)(_origin.Y - radius);
-            float circlewidhth = (float)radius * 2;
+            float x = _origin.X - _radius;
+            float y = _origin.Y - _radius;
+            float diameter = _radius * 2;
             using (Pen pen = new Pen(EntityColor, LineThickness))
             {
-                gfx.DrawEllipse(pen, x, y, circlewidhth, circlewidhth);
+                gfx.DrawEllipse(pen, x, y, diameter, diameter);
             }
         }
 

@@ -96,9 +96,8 @@ namespace Com.Rennoren.FileUtils
 
 					// The second line must be an integer count. It only sets the initial list
 					// capacity, and the loop reads until end of file whatever the count says.
-					int tmpCount = Convert.ToInt32(reader.ReadLine());
-					Console.WriteLine(string.Format("Reading {0} entities from {1}", tmpCount, file_name));
-					count = tmpCount;
+					count = Convert.ToInt32(reader.ReadLine());
+					Console.WriteLine(string.Format("Reading {0} entities from {1}", count, file_name));
 					lines = new List<string>(count);
 					entity_list = new List<Entity>(count);
 					// Peek returns -1 at end of file. A line starting with a character whose code
