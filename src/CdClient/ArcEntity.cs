@@ -127,17 +127,17 @@ namespace Com.Rennoren.CdClient
                 else 
                 {
                         
-                        double pointStarXoffset = _radius * Math.Cos(_startAngle * Math.PI / 180);
-                        double pointStarYoffset = _radius * Math.Sin(_startAngle * Math.PI / 180);
-                        double xoffset = (srcPoint.X - (_origin.X + pointStarXoffset));
-                        double yoffset = (srcPoint.Y - (_origin.Y + pointStarYoffset));
-                        double Tostartdistance = Math.Sqrt(xoffset * xoffset + yoffset * yoffset);
+                        double pointStartXoffset = _radius * Math.Cos(_startAngle * Math.PI / 180);
+                        double pointStartYoffset = _radius * Math.Sin(_startAngle * Math.PI / 180);
+                        double toStartX = (srcPoint.X - (_origin.X + pointStartXoffset));
+                        double toStartY = (srcPoint.Y - (_origin.Y + pointStartYoffset));
+                        double Tostartdistance = Math.Sqrt(toStartX * toStartX + toStartY * toStartY);
 
                         double pointEndXoffset = _radius * Math.Cos(_endAngle * Math.PI / 180);
                         double pointEndYoffset = _radius * Math.Sin(_endAngle * Math.PI / 180);
-                        double xoffset1 = (srcPoint.X - (_origin.X + pointEndXoffset));
-                        double yoffset1 = (srcPoint.Y - (_origin.Y + pointEndYoffset));
-                        double Toenddistance = Math.Sqrt(xoffset1 * xoffset1 + yoffset1 * yoffset1);
+                        double toEndX = (srcPoint.X - (_origin.X + pointEndXoffset));
+                        double toEndY = (srcPoint.Y - (_origin.Y + pointEndYoffset));
+                        double Toenddistance = Math.Sqrt(toEndX * toEndX + toEndY * toEndY);
                     if (Toenddistance < Tostartdistance)
                     {
                         pointOnLine = new PointF((float)(_origin.X + pointEndXoffset), (float)(_origin.Y + pointEndYoffset));
@@ -145,7 +145,7 @@ namespace Com.Rennoren.CdClient
                     }
                     else
                     {
-                        pointOnLine = new PointF((float)(_origin.X + pointStarXoffset), (float)(_origin.Y + pointStarYoffset));
+                        pointOnLine = new PointF((float)(_origin.X + pointStartXoffset), (float)(_origin.Y + pointStartYoffset));
                         distance = Tostartdistance;
                     }
                     
@@ -166,17 +166,17 @@ namespace Com.Rennoren.CdClient
                 }
                 else
                 {
-                    double pointStarXoffset = _radius * Math.Cos(_startAngle * Math.PI / 180);
-                    double pointStarYoffset = _radius * Math.Sin(_startAngle * Math.PI / 180);
-                    double pointStartoffsetX = (srcPoint.X - (_origin.X + pointStarXoffset));
-                    double pointStartoffsetY = (srcPoint.Y - (_origin.Y + pointStarYoffset));
-                    double Tostartdistance = Math.Sqrt(pointStartoffsetX * pointStartoffsetX + pointStartoffsetY * pointStartoffsetY);
+                    double pointStartXoffset = _radius * Math.Cos(_startAngle * Math.PI / 180);
+                    double pointStartYoffset = _radius * Math.Sin(_startAngle * Math.PI / 180);
+                    double toStartX = (srcPoint.X - (_origin.X + pointStartXoffset));
+                    double toStartY = (srcPoint.Y - (_origin.Y + pointStartYoffset));
+                    double Tostartdistance = Math.Sqrt(toStartX * toStartX + toStartY * toStartY);
 
                     double pointEndXoffset = _radius * Math.Cos(_endAngle * Math.PI / 180);
                     double pointEndYoffset = _radius * Math.Sin(_endAngle * Math.PI / 180);
-                    double xoffset1 = (srcPoint.X - (_origin.X + pointEndXoffset));
-                    double yoffset1 = (srcPoint.Y - (_origin.Y + pointEndYoffset));
-                    double Toenddistance = Math.Sqrt(xoffset1 * xoffset1 + yoffset1 * yoffset1);
+                    double toEndX = (srcPoint.X - (_origin.X + pointEndXoffset));
+                    double toEndY = (srcPoint.Y - (_origin.Y + pointEndYoffset));
+                    double Toenddistance = Math.Sqrt(toEndX * toEndX + toEndY * toEndY);
 
                     if (Toenddistance < Tostartdistance)
                     {
@@ -185,7 +185,7 @@ namespace Com.Rennoren.CdClient
                     }
                     else
                     {
-                        pointOnLine = new PointF((float)(_origin.X + pointStarXoffset), (float)(_origin.Y + pointStarYoffset));
+                        pointOnLine = new PointF((float)(_origin.X + pointStartXoffset), (float)(_origin.Y + pointStartYoffset));
                         distance = Tostartdistance;
                     }
                 }
