@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Globalization;
-using Com.Rennoren.CdClient;
 
 namespace Com.Rennoren.CdClient
 {
