@@ -1,11 +1,11 @@
 using System;
 using System.Net.Sockets;
 
-/// <summary>
-/// A helper class used to get the PC's IP address
-/// </summary>
 namespace Com.Rennoren.NetUtils
 {
+    /// <summary>
+    /// A helper class used to get the PC's IP address
+    /// </summary>
     public class IPHelper
     {
         /// <summary>
