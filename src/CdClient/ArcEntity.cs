@@ -194,7 +194,7 @@ namespace Com.Rennoren.CdClient
             return Convert.ToSingle(distance);
         }
         /// <summary>
-        /// 在Arc实体类中添加的角度算法
+        /// Whether the angle lies on the arc, going counter-clockwise from start to end.
         /// </summary>
         /// <param name="angle"></param>
         /// <param name="start"></param>
