@@ -86,58 +86,50 @@ namespace Com.Rennoren.FileUtils
 		/// </summary>
 		protected void ParseFile()
 			{
-			try
+			string str;
+			using (StreamReader reader = new StreamReader(file_name))
 				{
-				string str;
-				using (StreamReader reader = new StreamReader(file_name))
+				header = reader.ReadLine();
+				Console.WriteLine(header);
+
+				// The second line must be an integer count. It only sets the initial list
+				// capacity, and the loop reads until end of file whatever the count says.
+				count = Convert.ToInt32(reader.ReadLine());
+				Console.WriteLine(string.Format("Reading {0} entities from {1}", count, file_name));
+				lines = new List<string>(count);
+				entity_list = new List<Entity>(count);
+				// Peek returns -1 at end of file. A line starting with a character whose code
+				// is 0 would also stop the loop.
+				while (reader.Peek() > 0)
 					{
-					header = reader.ReadLine();
-					Console.WriteLine(header);
+					str = reader.ReadLine();
+					Console.WriteLine(str);
 
-					// The second line must be an integer count. It only sets the initial list
-					// capacity, and the loop reads until end of file whatever the count says.
-					count = Convert.ToInt32(reader.ReadLine());
-					Console.WriteLine(string.Format("Reading {0} entities from {1}", count, file_name));
-					lines = new List<string>(count);
-					entity_list = new List<Entity>(count);
-					// Peek returns -1 at end of file. A line starting with a character whose code
-					// is 0 would also stop the loop.
-					while (reader.Peek() > 0)
+					string[] tokens = str.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					// Blank lines give an empty tokens array and throw here. Unknown keywords
+					// are skipped, and keywords are case sensitive, so "LINE" matches but
+					// "line" does not.
+					switch (tokens[0])
 						{
-						str = reader.ReadLine();
-						Console.WriteLine(str);
-
-						string[] tokens = str.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-						// Blank lines give an empty tokens array and throw here. Unknown keywords
-						// are skipped, and keywords are case sensitive, so "LINE" matches but
-						// "line" does not.
-						switch (tokens[0])
-							{
-							case "LINE":
-								entity_list.Add(new LineEntity(str));
-								lines.Add(str);
-								break;
-							case "ARC":
-								entity_list.Add(new ArcEntity(str));
-								lines.Add(str);
-								break;
-							case "CIRCLE":
-								entity_list.Add(new CircleEntity(str));
-								lines.Add(str);
-								break;
-							case "POINT":
-								entity_list.Add(new PointEntity(str));
-								lines.Add(str);
-								break;
-							}
+						case "LINE":
+							entity_list.Add(new LineEntity(str));
+							lines.Add(str);
+							break;
+						case "ARC":
+							entity_list.Add(new ArcEntity(str));
+							lines.Add(str);
+							break;
+						case "CIRCLE":
+							entity_list.Add(new CircleEntity(str));
+							lines.Add(str);
+							break;
+						case "POINT":
+							entity_list.Add(new PointEntity(str));
+							lines.Add(str);
+							break;
 						}
-					Console.WriteLine(string.Format("Processed: {0} Entities.", lines.Count));
 					}
-				}
-			catch (Exception)
-				{
-				// A missing file, a bad count or a malformed line reaches the caller.
-				throw;
+				Console.WriteLine(string.Format("Processed: {0} Entities.", lines.Count));
 				}
 			}
 
